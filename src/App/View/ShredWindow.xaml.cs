@@ -1,0 +1,83 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using MisaLin.App.ViewModel;
+using MisaLin.UI.Controls.ListView;
+
+namespace MisaLin.App.View
+{
+    /// <summary>
+    /// Interaction logic for ShredWindow.xaml
+    /// </summary>
+    public partial class ShredWindow : Window
+    {
+        private GridViewColumnHeader _projectlistViewSortCol;
+        private SortAdorner _projectlistViewSortAdorner;
+        public ShredWindow(ShredViewModel shredViewModel)
+        {
+            DataContext = shredViewModel;
+            InitializeComponent();
+            
+        }
+
+        /// <summary>
+        /// Keeps the window open while a shred is running, so it is not closed partway through.
+        /// </summary>
+        private void ShredderView_Closing(object sender, CancelEventArgs e)
+        {
+            var model = DataContext as ShredViewModel;
+
+            if (model != null && model.Processing)
+            {
+                e.Cancel = true;
+            }
+        }
+
+        /// <summary>
+        /// The column's Tag names the sort property. Clicking the same ascending column again flips
+        /// it to descending; otherwise it sorts ascending.
+        /// </summary>
+        private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
+        {
+            var column = (sender as GridViewColumnHeader);
+            string sortBy = column.Tag.ToString();
+
+            if (_projectlistViewSortCol != null)
+            {
+                // Clears the old adorner and sort description so only one column sorts and shows
+                // an arrow.
+                AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Remove(_projectlistViewSortAdorner);
+                ShedList.Items.SortDescriptions.Clear();
+            }
+
+            var newDir = ListSortDirection.Ascending;
+            if (_projectlistViewSortCol == column && _projectlistViewSortAdorner.Direction == newDir)
+                newDir = ListSortDirection.Descending;
+            
+
+            _projectlistViewSortCol = column;
+            _projectlistViewSortAdorner = new SortAdorner(_projectlistViewSortCol, newDir);
+            AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Add(_projectlistViewSortAdorner);
+            ShedList.Items.SortDescriptions.Add(new SortDescription(sortBy, newDir));
+
+
+        }
+
+        /// <summary>
+        /// The Delete key takes the selected entry out of the shred list; it does not delete the
+        /// file from disk.
+        /// </summary>
+        private void ShedList_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Delete)
+            {
+                var model = DataContext as ShredViewModel;
+
+                model?.RemoveSelectedItem();
+            }
+
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MisaLin.Security.Enums
+{
+    /// <summary>
+    /// TooShort and DoesNotMatch report the first rule a password entry breaks.
+    /// </summary>
+    public enum PasswordValidationResult
+    {
+        OK,
+        TooShort,
+        DoesNotMatch,
+    }
+}

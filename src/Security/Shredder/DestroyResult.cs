@@ -1,0 +1,15 @@
+namespace MisaLin.Security.Shredder
+{
+    public enum DestroyResult
+    {
+        OK,
+        Fail,
+        /// <summary>
+        /// NoTool means the shredding tool was unavailable, as distinct from a failure during
+        /// shredding.
+        /// </summary>
+        NoTool,
+        FileDoesNotExist,
+        FileLocked,
+    }
+}
