@@ -58,8 +58,8 @@ namespace MisaLin.App.ViewModel
         }
 
         /// <summary>
-        /// Setting this to any value, including false, cancels the current token source if one is
-        /// set.
+        /// Setting this to true cancels the current token source if one is set; false only clears
+        /// the flag.
         /// </summary>
         public bool Cancelled
         {
@@ -70,7 +70,7 @@ namespace MisaLin.App.ViewModel
             set
             {
                 _cancelled = value;
-                if (CancellationToken != null)
+                if (value && CancellationToken != null)
                     CancellationToken.Cancel();
                 RaisePropertyChangedEvent(nameof(Cancelled));
             }

@@ -236,9 +236,10 @@ namespace MisaLin.App.ViewModel
                             // Remove folders
                             foreach (var folder in _contextItemParser.Folders)
                             {
-                                // Only folders with no files directly inside are deleted; the
-                                // recursive delete then removes any empty subfolders.
-                                if (!System.IO.Directory.EnumerateFiles(folder).Any())
+                                // Only folders with no files anywhere inside are deleted, so a
+                                // file the user took out of the list is kept; the recursive
+                                // delete then removes the empty subfolders.
+                                if (!System.IO.Directory.EnumerateFiles(folder, "*", SearchOption.AllDirectories).Any())
                                 {
                                     System.IO.Directory.Delete(folder, recursive: true);
                                 }

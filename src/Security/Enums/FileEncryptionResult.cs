@@ -7,7 +7,7 @@ namespace MisaLin.Security.Enums
         /// Values are matched by name, so new members belong at the end to keep existing numbers
         /// unchanged.
         /// </summary>
-        OK,
+        Success,
         NotEncrypted,
         AlreadyEncrypted,
         EncryptionFailed,

@@ -5,7 +5,7 @@ namespace MisaLin.Security.Enums
     /// </summary>
     public enum PasswordValidationResult
     {
-        OK,
+        Success,
         TooShort,
         DoesNotMatch,
     }

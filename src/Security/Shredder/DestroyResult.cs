@@ -2,7 +2,7 @@ namespace MisaLin.Security.Shredder
 {
     public enum DestroyResult
     {
-        OK,
+        Success,
         Fail,
         /// <summary>
         /// NoTool means the shredding tool was unavailable, as distinct from a failure during
