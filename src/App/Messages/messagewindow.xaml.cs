@@ -1,5 +1,6 @@
 using MisaLin.App.Messages;
 using System.Windows;
+using System.Windows.Input;
 
 namespace MisaLin.App.Messages
 {
@@ -17,6 +18,14 @@ namespace MisaLin.App.Messages
             DataContext = messageWindowViewModel;
 
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The window has no frame: clicking the image in its corner closes it.
+        /// </summary>
+        private void CloseImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            Close();
         }
     }
 }
