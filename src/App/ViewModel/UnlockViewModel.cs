@@ -39,7 +39,7 @@ namespace MisaLin.App.ViewModel
             ShowHintCommand = new RelayCommand(param => OnUnShowHintCommand());
 
             OverviewText = $"{_contextItemParser.LockedFiles.Count} {Resources.Files.ToLower()}, {_contextItemParser.Folders.Count} {Resources.Folders.ToLower()}, {size}";
-            TitleText = Resources.Lock;
+            TitleText = Resources.Unlock;
         }
 
         private async void OnUnlockCommand(object param)
