@@ -192,7 +192,16 @@ namespace MisaLin.App.ViewModel
 
         private void OnUnShowHintCommand()
         {
-            MessageBox.Show("Show hint");
+            ShowHint(_contextItemParser.LockedFiles[0].Filename, null);
+        }
+
+        /// <summary>
+        /// Shows the hint stored in a locked file, or NoHint when none was given.
+        /// </summary>
+        public static void ShowHint(string filename, Window owner)
+        {
+            var hint = SecurityContext.Instance.GetPasswordHint(filename);
+            new MessageWindow(new MessageWindowViewModel() { Message = hint.Length > 0 ? hint : Resources.NoHint }) { Owner = owner }.ShowDialog();
         }
 
         protected override void OnDrillToFilesCommand(object param)
