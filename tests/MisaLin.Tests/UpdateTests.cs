@@ -14,7 +14,7 @@ namespace MisaLin.Tests
         [Theory]
         [InlineData("2.0.3", true)]
         [InlineData("2.0.2", false)]
-        public void OnlyAVersionAboveTheRunningOneIsNewer(string published, bool expected)
+        public async Task OnlyAVersionAboveTheRunningOneIsNewer(string published, bool expected)
         {
             var address = $"http://127.0.0.1:{FreePort()}/";
             using (var listener = new HttpListener())
@@ -31,7 +31,7 @@ namespace MisaLin.Tests
                 SystemPaths.UpdateUrl = address + "version.txt";
 
                 Assert.Equal(expected, new UpdateManager().IsNewerVersionAvailable());
-                serve.Wait();
+                await serve;
             }
         }
 
