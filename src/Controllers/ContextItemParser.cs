@@ -33,14 +33,14 @@ namespace MisaLin.Controllers
         }
 
         /// <summary>
-        /// Lists only the selected items themselves; folders are not walked and SizeOnDisk is not
-        /// reset here.
+        /// Lists only the selected items themselves; folders are not walked.
         /// </summary>
         public void ShallowParseSelectedItems()
         {
             Folders.Clear();
             UnlockedFiles.Clear();
             LockedFiles.Clear();
+            SizeOnDisk = 0;
 
 
             foreach (var path in _sourcePaths)
@@ -107,8 +107,8 @@ namespace MisaLin.Controllers
                 long size = 0;
                 var fileInfo = new FileInfo(path);
                 size = fileInfo.Length;
-                SizeOnDisk += fileInfo.Length;
                 icon = FindAssociatedIcon(fileInfo);
+                SizeOnDisk += fileInfo.Length;
                 // Only the name's ending decides whether a file counts as locked; the contents are
                 // not checked.
                 if (path.EndsWith(Properties.Resources.GVExtension))

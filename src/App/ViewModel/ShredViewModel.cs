@@ -42,8 +42,8 @@ namespace MisaLin.App.ViewModel
         }
 
         /// <summary>
-        /// Starts as the item count and is decremented per successful shred, so it shows what
-        /// remains.
+        /// Starts as the item count and is decremented per successful shred and per unshredded
+        /// item removed, so it shows what remains.
         /// </summary>
         public int NumberOffFilesToShred
         {
@@ -130,9 +130,12 @@ namespace MisaLin.App.ViewModel
 
         private void OnRemoveFileCommand(object param)
         {
-            if (param is FileItem item)
+            // Blocked while shredding, like RemoveSelectedItem below.
+            if (param is FileItem item && !Processing)
             {
                 ShredItems.Remove(item);
+                if (!item.Succeeded)
+                    NumberOffFilesToShred--;
                 RaisePropertyChangedEvent(nameof(SelectedItem));
                 UpdateOverviewText();
 
@@ -146,6 +149,8 @@ namespace MisaLin.App.ViewModel
             // change would break that enumeration.
             if (SelectedItem != null && !Processing)
             {
+                if (!SelectedItem.Succeeded)
+                    NumberOffFilesToShred--;
                 ShredItems.Remove(SelectedItem);
                 RaisePropertyChangedEvent(nameof(SelectedItem));
                 UpdateOverviewText();

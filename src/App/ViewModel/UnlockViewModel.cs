@@ -132,12 +132,11 @@ namespace MisaLin.App.ViewModel
                 if (numberOfErrors > 0)
                 {
                     var message = string.Empty;
-                    // The count printed here comes from this run's list, while the singular or
-                    // plural choice uses the total that includes earlier runs.
-                    if (succeeded.Count > 0)
+                    // The count includes files unlocked in earlier runs, as in the message below.
+                    if (numberOfSucceeded > 0)
                     {
                         // Trailing space separates this from the failure count appended next.
-                        message = numberOfSucceeded == 1 ? $"{succeeded.Count} {Resources.FileSuccessfullyUnlocked} " : $"{succeeded.Count} {Resources.FilesSuccessfullyUnlocked} ";
+                        message = numberOfSucceeded == 1 ? $"{numberOfSucceeded} {Resources.FileSuccessfullyUnlocked} " : $"{numberOfSucceeded} {Resources.FilesSuccessfullyUnlocked} ";
                     }
 
                     string s = numberOfErrors == 1 ? Resources.FileFailedToUnlock : Resources.FilesFailedToUnlock;

@@ -52,6 +52,10 @@ namespace MisaLin.App.About.ViewModel
         /// </summary>
         private async void OnCheckForUpdateCommand(object param)
         {
+            // A check already in progress makes this call return at once, with no dialog.
+            if (CheckingForUpdate)
+                return;
+            CheckingForUpdate = true;
             var newVersionAvailable = false;
             try
             {
@@ -59,11 +63,6 @@ namespace MisaLin.App.About.ViewModel
                 // runs.
                 await Task.Run((Action)(() =>
                 {
-                    // A check already in progress makes this call return early, and then the lines
-                    // after the await still run and show the no-updates dialog.
-                    if (CheckingForUpdate)
-                        return;
-                    CheckingForUpdate = true;
                     var updateManager = new UpdateManager();
                     newVersionAvailable = updateManager.IsNewerVersionAvailable();
                 }));
