@@ -11,7 +11,7 @@ namespace MisaLin.Controllers
         public bool CanLockFiles { get; set; }
         public bool CanUnlockFiles { get; set; }
         public bool CanLockFolders { get; set; }
-        public bool CanUnLockolders { get; set; }
+        public bool CanUnlockFolders { get; set; }
         public bool CanShowContextMenu
         {
             get

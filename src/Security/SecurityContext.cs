@@ -24,7 +24,7 @@ namespace MisaLin.Security
 
         public static SecurityContext Instance { get; } = new SecurityContext();
 
-        public PasswordValidationResult ValaidatePassword(string password, string confirmPassword)
+        public PasswordValidationResult ValidatePassword(string password, string confirmPassword)
         {
             if (string.IsNullOrEmpty(password) || password.Length < 8)
                 return PasswordValidationResult.TooShort;

@@ -81,7 +81,7 @@ namespace MisaLin.Tests
         [InlineData("12345678", "12345678", PasswordValidationResult.Success)]
         public void PasswordRules(string password, string confirmPassword, PasswordValidationResult expected)
         {
-            Assert.Equal(expected, _context.ValaidatePassword(password, confirmPassword));
+            Assert.Equal(expected, _context.ValidatePassword(password, confirmPassword));
         }
 
         [Theory]

@@ -23,7 +23,7 @@ namespace MisaLin.Tests
             File.WriteAllBytes(file, new byte[100000]);
             var progress = new ProgressViewModel();
 
-            Assert.Equal(DestroyResult.Success, FileDestoyer.Instance.Destroy(file, DestructionType.DoD, progress));
+            Assert.Equal(DestroyResult.Success, FileDestroyer.Instance.Destroy(file, DestructionType.DoD, progress));
             Assert.False(File.Exists(file));
             Assert.Equal(3, progress.ProgressCurrent);
         }
@@ -31,7 +31,7 @@ namespace MisaLin.Tests
         [Fact]
         public void MissingFileGivesFileDoesNotExist()
         {
-            Assert.Equal(DestroyResult.FileDoesNotExist, FileDestoyer.Instance.Destroy(Path.Combine(_folder, "gone.txt"), DestructionType.DoD, new ProgressViewModel()));
+            Assert.Equal(DestroyResult.FileDoesNotExist, FileDestroyer.Instance.Destroy(Path.Combine(_folder, "gone.txt"), DestructionType.DoD, new ProgressViewModel()));
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace MisaLin.App.View
                 // Clears the old adorner and sort description so only one column sorts and shows
                 // an arrow.
                 AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Remove(_projectlistViewSortAdorner);
-                ShedList.Items.SortDescriptions.Clear();
+                ShredList.Items.SortDescriptions.Clear();
             }
 
             var newDir = ListSortDirection.Ascending;
@@ -60,7 +60,7 @@ namespace MisaLin.App.View
             _projectlistViewSortCol = column;
             _projectlistViewSortAdorner = new SortAdorner(_projectlistViewSortCol, newDir);
             AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Add(_projectlistViewSortAdorner);
-            ShedList.Items.SortDescriptions.Add(new SortDescription(sortBy, newDir));
+            ShredList.Items.SortDescriptions.Add(new SortDescription(sortBy, newDir));
 
 
         }
@@ -69,7 +69,7 @@ namespace MisaLin.App.View
         /// The Delete key takes the selected entry out of the shred list; it does not delete the
         /// file from disk.
         /// </summary>
-        private void ShedList_KeyDown(object sender, KeyEventArgs e)
+        private void ShredList_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Delete)
             {

@@ -45,7 +45,7 @@ namespace MisaLin.App.ViewModel
         /// Starts as the item count and is decremented per successful shred and per unshredded
         /// item removed, so it shows what remains.
         /// </summary>
-        public int NumberOffFilesToShred
+        public int NumberOfFilesToShred
         {
             get
             {
@@ -55,7 +55,7 @@ namespace MisaLin.App.ViewModel
             set
             {
                 _numberOfFilesToShred = value;
-                RaisePropertyChangedEvent(nameof(NumberOffFilesToShred));
+                RaisePropertyChangedEvent(nameof(NumberOfFilesToShred));
             }
         }
 
@@ -119,13 +119,13 @@ namespace MisaLin.App.ViewModel
             UpdateOverviewText();
             SeeIfThereIsSomethingToDo();
 
-            // Add the groupping
+            // Add the grouping
             var collectionView = (CollectionView)CollectionViewSource.GetDefaultView(ShredItems);
             var groupDescription = new PropertyGroupDescription("FilePath");
             collectionView.GroupDescriptions.Add(groupDescription);
 
             // Set last so it counts both unlocked and locked files added above.
-            NumberOffFilesToShred = ShredItems.Count;
+            NumberOfFilesToShred = ShredItems.Count;
         }
 
         private void OnRemoveFileCommand(object param)
@@ -135,7 +135,7 @@ namespace MisaLin.App.ViewModel
             {
                 ShredItems.Remove(item);
                 if (!item.Succeeded)
-                    NumberOffFilesToShred--;
+                    NumberOfFilesToShred--;
                 RaisePropertyChangedEvent(nameof(SelectedItem));
                 UpdateOverviewText();
 
@@ -150,7 +150,7 @@ namespace MisaLin.App.ViewModel
             if (SelectedItem != null && !Processing)
             {
                 if (!SelectedItem.Succeeded)
-                    NumberOffFilesToShred--;
+                    NumberOfFilesToShred--;
                 ShredItems.Remove(SelectedItem);
                 RaisePropertyChangedEvent(nameof(SelectedItem));
                 UpdateOverviewText();
@@ -176,7 +176,7 @@ namespace MisaLin.App.ViewModel
         /// </summary>
         private async void OnShredCommand(object param)
         {
-            var numberOfFileShredded = 0;
+            var numberOfFilesShredded = 0;
             var numberOfFilesFailed = 0;
             var parent = param as Window;
 
@@ -200,7 +200,7 @@ namespace MisaLin.App.ViewModel
                             // counts as shredded without being touched.
                             if (!File.Exists(file.Filename))
                             {
-                                numberOfFileShredded++;
+                                numberOfFilesShredded++;
                                 continue;
                             }
 
@@ -208,14 +208,14 @@ namespace MisaLin.App.ViewModel
                             Progress.ProgressLabel = $"{Resources.Shredding}: {Path.GetFileName(file.Filename)}";
                             // Every file uses DoD destruction; there is no option to choose
                             // another type.
-                            var shredResult = FileDestoyer.Instance.Destroy(file.Filename, DestructionType.DoD, LongRunningProgressViewModel);
+                            var shredResult = FileDestroyer.Instance.Destroy(file.Filename, DestructionType.DoD, LongRunningProgressViewModel);
 
                             file.Processed = true;
                             if (shredResult == DestroyResult.Success)
                             {
                                 file.Succeeded = true;
-                                numberOfFileShredded++;
-                                NumberOffFilesToShred--;
+                                numberOfFilesShredded++;
+                                NumberOfFilesToShred--;
                             }
                             else
                             {
@@ -236,7 +236,7 @@ namespace MisaLin.App.ViewModel
 
                         // Folders are removed only when every listed item counted as shredded, for
                         // example 4 of 4; one failure keeps all folders.
-                        if (numberOfFileShredded == ShredItems.Count)
+                        if (numberOfFilesShredded == ShredItems.Count)
                         {
                             // Remove folders
                             foreach (var folder in _contextItemParser.Folders)
@@ -280,7 +280,7 @@ namespace MisaLin.App.ViewModel
                     messageWindow.ShowDialog();
                     Progress.Cancelled = false;
                 }
-                else if (numberOfFileShredded == ShredItems.Count)
+                else if (numberOfFilesShredded == ShredItems.Count)
                 {
                     var messageWindow = new MessageWindow(new MessageWindowViewModel() { Message = Resources.AllFilesShredded, IsError = false })
                     {

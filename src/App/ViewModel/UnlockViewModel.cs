@@ -36,7 +36,7 @@ namespace MisaLin.App.ViewModel
             var size = Resources.Size.ToLower() + "(" + ByteSize.FromBytes(_contextItemParser.SizeOnDisk).ToString() + ")";
 
             UnlockCommand = new RelayCommand(param => OnUnlockCommand(param));
-            ShowHintCommand = new RelayCommand(param => OnUnShowHintCommand());
+            ShowHintCommand = new RelayCommand(param => OnShowHintCommand());
 
             OverviewText = $"{_contextItemParser.LockedFiles.Count} {Resources.Files.ToLower()}, {_contextItemParser.Folders.Count} {Resources.Folders.ToLower()}, {size}";
             TitleText = Resources.Unlock;
@@ -189,7 +189,7 @@ namespace MisaLin.App.ViewModel
             }
         }
 
-        private void OnUnShowHintCommand()
+        private void OnShowHintCommand()
         {
             ShowHint(_contextItemParser.LockedFiles[0].Filename, null);
         }

@@ -136,7 +136,7 @@ namespace MisaLin.App.ViewModel
             if (locking)
             {
                 // Locking requires the confirmation to match the password.
-                var encryptResult = SecurityContext.Instance.ValaidatePassword(Password, ConfirmPassword);
+                var encryptResult = SecurityContext.Instance.ValidatePassword(Password, ConfirmPassword);
                 if (encryptResult != PasswordValidationResult.Success)
                 {
                     // Report as message window
@@ -156,7 +156,7 @@ namespace MisaLin.App.ViewModel
             {
                 // Passing the password twice skips the confirmation check and applies only the
                 // remaining rules.
-                var encryptResult = SecurityContext.Instance.ValaidatePassword(Password, Password);
+                var encryptResult = SecurityContext.Instance.ValidatePassword(Password, Password);
                 if (encryptResult != PasswordValidationResult.Success)
                 {
                     // Report as message window

@@ -11,13 +11,13 @@ namespace MisaLin.Security.Shredder
     /// Overwrites a file in place, pass by pass, then deletes it. A null pattern is a pass of
     /// random data.
     /// </summary>
-    public class FileDestoyer
+    public class FileDestroyer
     {
         private static readonly byte[][] DoDPasses = { new byte[] { 0x00 }, new byte[] { 0xFF }, null };
 
         private static readonly byte[][] GutmannPasses = BuildGutmannPasses();
 
-        public static FileDestoyer Instance { get; } = new FileDestoyer();
+        public static FileDestroyer Instance { get; } = new FileDestroyer();
 
         public DestroyResult Destroy(string filename, DestructionType type, ProgressViewModel progress)
         {
