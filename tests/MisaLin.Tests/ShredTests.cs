@@ -38,7 +38,7 @@ namespace MisaLin.Tests
         public void ClearingCancelledAfterTheRunDoesNotThrow()
         {
             var progress = new ProgressViewModel();
-            using (progress.CancellationToken = new CancellationTokenSource())
+            using (progress.CancellationTokenSource = new CancellationTokenSource())
             {
                 progress.Cancelled = true;
             }

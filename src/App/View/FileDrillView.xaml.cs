@@ -12,8 +12,8 @@ namespace MisaLin.App.View
     /// </summary>
     public partial class FileDrillView : Window
     {
-        private GridViewColumnHeader _projectlistViewSortCol;
-        private SortAdorner _projectlistViewSortAdorner;
+        private GridViewColumnHeader _listViewSortColumn;
+        private SortAdorner _listViewSortAdorner;
         /// <summary>
         /// The view model goes in before InitializeComponent so bindings resolve against it on
         /// first load.
@@ -31,25 +31,25 @@ namespace MisaLin.App.View
         /// </summary>
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            var column = (sender as GridViewColumnHeader);
+            var column = sender as GridViewColumnHeader;
             string sortBy = column.Tag.ToString();
 
-            if (_projectlistViewSortCol != null)
+            if (_listViewSortColumn != null)
             {
                 // Removes the old arrow and sort first, so only one column is sorted and shows an
                 // indicator at a time.
-                AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Remove(_projectlistViewSortAdorner);
+                AdornerLayer.GetAdornerLayer(_listViewSortColumn).Remove(_listViewSortAdorner);
                 FileList.Items.SortDescriptions.Clear();
             }
 
             var newDir = ListSortDirection.Ascending;
-            if (_projectlistViewSortCol == column && _projectlistViewSortAdorner.Direction == newDir)
+            if (_listViewSortColumn == column && _listViewSortAdorner.Direction == newDir)
                 newDir = ListSortDirection.Descending;
 
 
-            _projectlistViewSortCol = column;
-            _projectlistViewSortAdorner = new SortAdorner(_projectlistViewSortCol, newDir);
-            AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Add(_projectlistViewSortAdorner);
+            _listViewSortColumn = column;
+            _listViewSortAdorner = new SortAdorner(_listViewSortColumn, newDir);
+            AdornerLayer.GetAdornerLayer(_listViewSortColumn).Add(_listViewSortAdorner);
             FileList.Items.SortDescriptions.Add(new SortDescription(sortBy, newDir));
 
 

@@ -10,9 +10,9 @@ namespace MisaLin.App.View
     /// </summary>
     public partial class LockWindow : Window
     {
-        public LockWindow(LockViewModel unlockViewModel)
+        public LockWindow(LockViewModel lockViewModel)
         {
-            DataContext = unlockViewModel;
+            DataContext = lockViewModel;
             InitializeComponent();
         }
 

@@ -13,8 +13,8 @@ namespace MisaLin.App.View
     /// </summary>
     public partial class ShredWindow : Window
     {
-        private GridViewColumnHeader _projectlistViewSortCol;
-        private SortAdorner _projectlistViewSortAdorner;
+        private GridViewColumnHeader _listViewSortColumn;
+        private SortAdorner _listViewSortAdorner;
         public ShredWindow(ShredViewModel shredViewModel)
         {
             DataContext = shredViewModel;
@@ -41,25 +41,25 @@ namespace MisaLin.App.View
         /// </summary>
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
-            var column = (sender as GridViewColumnHeader);
+            var column = sender as GridViewColumnHeader;
             string sortBy = column.Tag.ToString();
 
-            if (_projectlistViewSortCol != null)
+            if (_listViewSortColumn != null)
             {
                 // Clears the old adorner and sort description so only one column sorts and shows
                 // an arrow.
-                AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Remove(_projectlistViewSortAdorner);
+                AdornerLayer.GetAdornerLayer(_listViewSortColumn).Remove(_listViewSortAdorner);
                 ShredList.Items.SortDescriptions.Clear();
             }
 
             var newDir = ListSortDirection.Ascending;
-            if (_projectlistViewSortCol == column && _projectlistViewSortAdorner.Direction == newDir)
+            if (_listViewSortColumn == column && _listViewSortAdorner.Direction == newDir)
                 newDir = ListSortDirection.Descending;
             
 
-            _projectlistViewSortCol = column;
-            _projectlistViewSortAdorner = new SortAdorner(_projectlistViewSortCol, newDir);
-            AdornerLayer.GetAdornerLayer(_projectlistViewSortCol).Add(_projectlistViewSortAdorner);
+            _listViewSortColumn = column;
+            _listViewSortAdorner = new SortAdorner(_listViewSortColumn, newDir);
+            AdornerLayer.GetAdornerLayer(_listViewSortColumn).Add(_listViewSortAdorner);
             ShredList.Items.SortDescriptions.Add(new SortDescription(sortBy, newDir));
 
 

@@ -55,7 +55,7 @@ namespace MisaLin.App.ViewModel
             // walks the folders.
             _contextItemParser.DeepParseSelectedItems();
 
-            var errors = new List<Model.Result>();
+            var results = new List<Model.Result>();
 
             // The maximum counts every file, including ones skipped as already succeeded, and
             // those skips do not advance ProgressCurrent.
@@ -72,35 +72,35 @@ namespace MisaLin.App.ViewModel
                     // A fresh token source is created for each run and disposed when the loop
                     // ends; Cancelled on the progress model only has effect while this source
                     // exists.
-                    using (ProgressViewModel.CancellationToken = new System.Threading.CancellationTokenSource())
+                    using (ProgressViewModel.CancellationTokenSource = new System.Threading.CancellationTokenSource())
                     {
-                        foreach (var lockedFile in _contextItemParser.UnlockedFiles)
+                        foreach (var unlockedFile in _contextItemParser.UnlockedFiles)
                         {
                             // Files already locked in an earlier run count toward the success
                             // total but are not encrypted again.
-                            if (lockedFile.Succeeded)
+                            if (unlockedFile.Succeeded)
                             {
                                 numberOfSucceeded++;
                                 continue;
                             }
 
-                            ProgressViewModel.ProgressLabel = $"{Resources.Locking}: {System.IO.Path.GetFileName(lockedFile.Filename)}";
+                            ProgressViewModel.ProgressLabel = $"{Resources.Locking}: {System.IO.Path.GetFileName(unlockedFile.Filename)}";
 
                             // The last boolean is the inverse of DeleteSourceFile, so it asks to
                             // keep the source file.
-                            var result = SecurityContext.Instance.EncryptFile(Password, PasswordHint, lockedFile.Filename, OptionsViewModel.EncryptFilename, OptionsViewModel.KeepFileExtension, !OptionsViewModel.DeleteSourceFile, out string newFileName, out string ex);
+                            var result = SecurityContext.Instance.EncryptFile(Password, PasswordHint, unlockedFile.Filename, OptionsViewModel.EncryptFilename, OptionsViewModel.KeepFileExtension, !OptionsViewModel.DeleteSourceFile, out string newFileName, out string ex);
 
                             if (result == FileEncryptionResult.Success)
                             {
                                 numberOfSucceeded++;
-                                lockedFile.Succeeded = true;
+                                unlockedFile.Succeeded = true;
 
                                 // Successes are added to the same list as failures so the results
                                 // dialog shows every processed file.
-                                errors.Add(new Model.Result()
+                                results.Add(new Model.Result()
                                 {
                                     Status = Resources.OK,
-                                    Asset = lockedFile.Filename,
+                                    Asset = unlockedFile.Filename,
                                     IsSuccess = true,
                                     Description = EncryptionResultConverter.EncryptionResultToString(result)
                                 });
@@ -108,12 +108,12 @@ namespace MisaLin.App.ViewModel
                             else
                             {
                                 numberOfErrors++;
-                                lockedFile.Succeeded = false;
-                                errors.Add(new Model.Result()
+                                unlockedFile.Succeeded = false;
+                                results.Add(new Model.Result()
                                 {
                                     IsSuccess = false,
                                     Status = Resources.Error,
-                                    Asset = lockedFile.Filename,
+                                    Asset = unlockedFile.Filename,
                                     Description = EncryptionResultConverter.EncryptionResultToString(result),
                                     ExceptionMessage = ex
                                 });
@@ -121,7 +121,7 @@ namespace MisaLin.App.ViewModel
 
                             // Cancellation is checked only after a file finishes, so the current
                             // file is always completed before stopping.
-                            if (ProgressViewModel.CancellationToken.IsCancellationRequested)
+                            if (ProgressViewModel.CancellationTokenSource.IsCancellationRequested)
                                 throw new TaskCanceledException();
 
                             ProgressViewModel.ProgressCurrent++;
@@ -141,12 +141,12 @@ namespace MisaLin.App.ViewModel
                         message = numberOfSucceeded == 1 ? $"{numberOfSucceeded} {Resources.FileSuccessfullyLocked} " : $"{numberOfSucceeded} {Resources.FilesSuccessfullyLocked} ";
                     }
 
-                    string s = numberOfErrors == 1 ? Resources.FileFailedToLock : Resources.FilesFailedToLock;
-                    message += $"{numberOfErrors} {s}";
+                    string failedText = numberOfErrors == 1 ? Resources.FileFailedToLock : Resources.FilesFailedToLock;
+                    message += $"{numberOfErrors} {failedText}";
 
                     var resultsWindow = new ResultsWindow(new ResultsViewModel()
                     {
-                        Results = errors,
+                        Results = results,
                         Title = Resources.Error,
                         SubTitle = message
                     })

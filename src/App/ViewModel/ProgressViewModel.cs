@@ -70,8 +70,8 @@ namespace MisaLin.App.ViewModel
             set
             {
                 _cancelled = value;
-                if (value && CancellationToken != null)
-                    CancellationToken.Cancel();
+                if (value && CancellationTokenSource != null)
+                    CancellationTokenSource.Cancel();
                 RaisePropertyChangedEvent(nameof(Cancelled));
             }
         }
@@ -80,7 +80,7 @@ namespace MisaLin.App.ViewModel
         /// Owned by the running operation, which assigns and disposes it; after disposal the
         /// reference is not cleared.
         /// </summary>
-        public CancellationTokenSource CancellationToken { get; set; }
+        public CancellationTokenSource CancellationTokenSource { get; set; }
 
         public ProgressViewModel()
         {

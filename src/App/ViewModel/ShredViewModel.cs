@@ -187,7 +187,7 @@ namespace MisaLin.App.ViewModel
                 await Task.Run(() =>
                 {
                     // A new token source per run; it is disposed once the loop ends.
-                    using (Progress.CancellationToken = new System.Threading.CancellationTokenSource())
+                    using (Progress.CancellationTokenSource = new System.Threading.CancellationTokenSource())
                     {
                         Processing = true;
 
@@ -228,7 +228,7 @@ namespace MisaLin.App.ViewModel
 
                             // Checked after each file, so a cancel never interrupts a shred in
                             // progress.
-                            if (Progress.CancellationToken.IsCancellationRequested)
+                            if (Progress.CancellationTokenSource.IsCancellationRequested)
                                 throw new TaskCanceledException();
 
                             Progress.ProgressCurrent++;
@@ -291,8 +291,8 @@ namespace MisaLin.App.ViewModel
                 }
                 else
                 {
-                    var s = numberOfFilesFailed == 1 ? Resources.FileFailedToShred : Resources.FilesFailedToShred;
-                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { Message = $"{numberOfFilesFailed} {s}", IsError = true })
+                    var failedText = numberOfFilesFailed == 1 ? Resources.FileFailedToShred : Resources.FilesFailedToShred;
+                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { Message = $"{numberOfFilesFailed} {failedText}", IsError = true })
                     {
                         Owner = parent
                     };

@@ -55,7 +55,7 @@ namespace MisaLin.App.ViewModel
 
             _contextItemParser.DeepParseSelectedItems();
 
-            var errors = new List<Model.Result>();
+            var results = new List<Model.Result>();
             // Holds the output file names of this run only; files skipped as already succeeded are
             // not added.
             List<string> succeeded = new List<string>();
@@ -72,7 +72,7 @@ namespace MisaLin.App.ViewModel
                 await Task.Run(() =>
                 {
                     // Token source is per run and disposed when the loop ends.
-                    using (ProgressViewModel.CancellationToken = new System.Threading.CancellationTokenSource())
+                    using (ProgressViewModel.CancellationTokenSource = new System.Threading.CancellationTokenSource())
                     {
                         foreach (var lockedFile in _contextItemParser.LockedFiles)
                         {
@@ -96,7 +96,7 @@ namespace MisaLin.App.ViewModel
                                 lockedFile.Succeeded = true;
                                 succeeded.Add(newFileName);
 
-                                errors.Add(new Model.Result()
+                                results.Add(new Model.Result()
                                 {
                                     Status = Resources.OK,
                                     Asset = lockedFile.Filename,
@@ -109,7 +109,7 @@ namespace MisaLin.App.ViewModel
                                 numberOfErrors++;
                                 lockedFile.Succeeded = false;
 
-                                errors.Add(new Model.Result()
+                                results.Add(new Model.Result()
                                 {
                                     IsSuccess = false,
                                     Status = Resources.Error,
@@ -121,7 +121,7 @@ namespace MisaLin.App.ViewModel
 
                             // Cancellation takes effect only between files; the current file
                             // always finishes.
-                            if (ProgressViewModel.CancellationToken.IsCancellationRequested)
+                            if (ProgressViewModel.CancellationTokenSource.IsCancellationRequested)
                                 throw new TaskCanceledException();
 
                             ProgressViewModel.ProgressCurrent++;
@@ -139,12 +139,12 @@ namespace MisaLin.App.ViewModel
                         message = numberOfSucceeded == 1 ? $"{numberOfSucceeded} {Resources.FileSuccessfullyUnlocked} " : $"{numberOfSucceeded} {Resources.FilesSuccessfullyUnlocked} ";
                     }
 
-                    string s = numberOfErrors == 1 ? Resources.FileFailedToUnlock : Resources.FilesFailedToUnlock;
-                    message += $"{numberOfErrors} {s}";
+                    string failedText = numberOfErrors == 1 ? Resources.FileFailedToUnlock : Resources.FilesFailedToUnlock;
+                    message += $"{numberOfErrors} {failedText}";
 
                     var resultsWindow = new ResultsWindow(new ResultsViewModel()
                     {
-                        Results = errors,
+                        Results = results,
                         Title = Resources.Error,
                         SubTitle = message
                     })

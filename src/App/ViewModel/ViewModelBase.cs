@@ -136,11 +136,11 @@ namespace MisaLin.App.ViewModel
             if (locking)
             {
                 // Locking requires the confirmation to match the password.
-                var encryptResult = SecurityContext.Instance.ValidatePassword(Password, ConfirmPassword);
-                if (encryptResult != PasswordValidationResult.Success)
+                var validationResult = SecurityContext.Instance.ValidatePassword(Password, ConfirmPassword);
+                if (validationResult != PasswordValidationResult.Success)
                 {
                     // Report as message window
-                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { IsError = true, Message = PasswordResultConverter.ToString(encryptResult) })
+                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { IsError = true, Message = PasswordResultConverter.ToString(validationResult) })
                     {
                         // Owner comes from the field, which callers assign before calling, not
                         // from the parent argument.
@@ -156,11 +156,11 @@ namespace MisaLin.App.ViewModel
             {
                 // Passing the password twice skips the confirmation check and applies only the
                 // remaining rules.
-                var encryptResult = SecurityContext.Instance.ValidatePassword(Password, Password);
-                if (encryptResult != PasswordValidationResult.Success)
+                var validationResult = SecurityContext.Instance.ValidatePassword(Password, Password);
+                if (validationResult != PasswordValidationResult.Success)
                 {
                     // Report as message window
-                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { IsError = true, Message = PasswordResultConverter.ToString(encryptResult) })
+                    var messageWindow = new MessageWindow(new MessageWindowViewModel() { IsError = true, Message = PasswordResultConverter.ToString(validationResult) })
                     {
                         Owner = _parentWindow
                     };

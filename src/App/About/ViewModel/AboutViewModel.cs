@@ -84,12 +84,12 @@ namespace MisaLin.App.About.ViewModel
                     dialog.ShowDialog();
                     return;
                 }
-                var dialog2 = new MessageWindow(new MessageWindowViewModel()
+                var noUpdatesDialog = new MessageWindow(new MessageWindowViewModel()
                 {
                     Message = Resources.NoUpdatesAvailable
                 });
-                dialog2.Owner = param as Window;
-                dialog2.ShowDialog();
+                noUpdatesDialog.Owner = param as Window;
+                noUpdatesDialog.ShowDialog();
             }
             finally
             {
