@@ -101,14 +101,12 @@ namespace MisaLin.Controllers
         {
             // Skips anything that vanished between selection and parsing, without logging.
             if (!File.Exists(path)) return;
-            BitmapSource icon = null;
             try
             {
-                long size = 0;
                 var fileInfo = new FileInfo(path);
-                size = fileInfo.Length;
-                icon = FindAssociatedIcon(fileInfo);
-                SizeOnDisk += fileInfo.Length;
+                var size = fileInfo.Length;
+                var icon = FindAssociatedIcon(fileInfo);
+                SizeOnDisk += size;
                 // Only the name's ending decides whether a file counts as locked; the contents are
                 // not checked.
                 if (path.EndsWith(Properties.Resources.GVExtension))

@@ -120,7 +120,7 @@ namespace MisaLin.App.ViewModel
             SeeIfThereIsSomethingToDo();
 
             // Add the grouping
-            var collectionView = (CollectionView)CollectionViewSource.GetDefaultView(ShredItems);
+            var collectionView = CollectionViewSource.GetDefaultView(ShredItems);
             var groupDescription = new PropertyGroupDescription("FilePath");
             collectionView.GroupDescriptions.Add(groupDescription);
 

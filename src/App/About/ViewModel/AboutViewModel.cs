@@ -61,11 +61,11 @@ namespace MisaLin.App.About.ViewModel
             {
                 // The version check runs on a worker thread so the UI stays responsive while it
                 // runs.
-                await Task.Run((Action)(() =>
+                await Task.Run(() =>
                 {
                     var updateManager = new UpdateManager();
                     newVersionAvailable = updateManager.IsNewerVersionAvailable();
-                }));
+                });
                 // Cleared before a dialog opens so the busy state does not last while the modal
                 // window is showing.
                 CheckingForUpdate = false;
